@@ -28,6 +28,7 @@ public class GMSManager : App.Manager<GMSManager> {
 	}
 
 	void init() {
+		ReadPendingAchievement();
 #if PLATFORM_ANDROID
 		PlayGamesPlatform.Activate();
 #endif

@@ -26,8 +26,8 @@ public partial class GameController : App.Manager<GameController> {
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		// The cipher key and iv must be set before any SPlayerPrefs read or write, including the
 		// last-game load in Start.
-		SPlayerPrefs.SetSecretKey(App.Manager<App.Config>.Instance.get("cipher.key", string.Empty), 
-			App.Manager<App.Config>.Instance.get("cipher.iv", string.Empty));
+		SPlayerPrefs.SetSecretKey(App.Manager<App.Config>.instance.get("cipher.key", string.Empty), 
+			App.Manager<App.Config>.instance.get("cipher.iv", string.Empty));
 
 		touchListener = new TileTouchListener(this);
 
@@ -35,14 +35,14 @@ public partial class GameController : App.Manager<GameController> {
 			// An empty or unknown saved language makes Enum.Parse throw, which falls back to the
 			// default language.
 			SystemLanguage lang = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), Settings.getString(Settings.Key.language, string.Empty));
-			I18N.Instance.setLanguage(lang);
+			I18N.instance.setLanguage(lang);
 		} catch {
 			Debug.Log("Cant load lang from setting, using default");
-			I18N.Instance.init();
+			I18N.instance.init();
 		}
 
-		TouchController.Instance.Init();
-		GameLevelManager.Instance.Init();
+		TouchController.instance.Init();
+		GameLevelManager.instance.Init();
 		GameSave.instance();
 	}
 
@@ -56,8 +56,8 @@ public partial class GameController : App.Manager<GameController> {
 		
 		StartCoroutine(updateAllUI());
 
-		if (!TutorialManager.Instance.isFinishedTutorial()) {
-			TutorialManager.Instance.showTutorial();
+		if (!TutorialManager.instance.isFinishedTutorial()) {
+			TutorialManager.instance.showTutorial();
 		} else {
 			StartCoroutine(openStartMenu());
 		}
@@ -67,7 +67,7 @@ public partial class GameController : App.Manager<GameController> {
 		// game asks for auto link.
 		if (!savedUserName.Equals(string.Empty) || gameData.autoLinkGMS) {
 			StartCoroutine(delayCall(() => {
-				GMSManager.Instance.Signin(null);
+				GMSManager.instance.Signin(null);
 			}, 1));
 		}
 	}
@@ -86,16 +86,16 @@ public partial class GameController : App.Manager<GameController> {
 
 	private void OnApplicationPause(bool pauseStatus) {
 		// While the tutorial runs, pausing neither stops the timer nor saves nor opens the menu.
-		if (TutorialManager.Instance.ignoreMenuSystem)
+		if (TutorialManager.instance.mIsTutorialShow)
 			return;
 
-		if (TutorialManager.Instance.playingTutorial)
+		if (TutorialManager.instance.mFirstStageHintEnable)
 			return;
 
 		if (pauseStatus) {
 			GameTimer.instance.stopTimer();
 			saveGame();
-			StartCoroutine(MenuController.Instance.openMenu());
+			StartCoroutine(MenuController.instance.openMenu());
 		}
 	}
 
@@ -104,11 +104,11 @@ public partial class GameController : App.Manager<GameController> {
 	}
 	
 	public void onPauseRequested() {
-		if (TutorialManager.Instance.playingTutorial)
+		if (TutorialManager.instance.mFirstStageHintEnable)
 			return;
 		GameTimer.instance.stopTimer();
 		saveGame();
-		StartCoroutine(MenuController.Instance.openMenu());
+		StartCoroutine(MenuController.instance.openMenu());
 	}
 
 	public void onMenuClosed() {
@@ -120,14 +120,14 @@ public partial class GameController : App.Manager<GameController> {
 		// The start menu only opens once updateAllUI has finished drawing; if drawing is still
 		// waiting on ads, no menu is opened here.
 		if (finishGameLoaded)
-			StartCoroutine(MenuController.Instance.openMenu(string.Empty, null, !gameData.isPass));
+			StartCoroutine(MenuController.instance.openMenu(string.Empty, null, !gameData.mIsFinished));
 	}
 
 	public bool loadLastStage() {
 		gameData = GameData.loadLastGame();
-		GameTimer.instance.reset(gameData.lastTime);
+		GameTimer.instance.reset(gameData.mTime);
 		// Unknown level means no last game was saved.
-		return gameData.gameLevel != GameLevel.Level.Unknown;
+		return gameData.mLevel != GameLevel.Level.Unknown;
 	}
 
 	void loadStageOnly(GameLevel.Level a, int b) {
@@ -136,7 +136,7 @@ public partial class GameController : App.Manager<GameController> {
 
 	public void loadStage(GameLevel.Level a, int b) {
 		gameData = GameData.loadFromStage(a, b);
-		GameTimer.instance.reset(gameData.lastTime);
+		GameTimer.instance.reset(gameData.mTime);
 		StartCoroutine(updateAllUI());
 		Signal.GameStarted();
 		GameTimer.instance.startTimer();
@@ -144,23 +144,23 @@ public partial class GameController : App.Manager<GameController> {
 
 	public bool loadNextStage() {
 		// Stage indexes start at 1, so a level with 10 stages has a next stage for indexes 1 to 9.
-		if (GameLevelManager.Instance.HasNextStage(gameData.gameLevel, gameData.stageIndex)) {
-			loadStage(gameData.gameLevel, gameData.stageIndex + 1);
+		if (GameLevelManager.instance.HasNextStage(gameData.mLevel, gameData.mStageNo)) {
+			loadStage(gameData.mLevel, gameData.mStageNo + 1);
 			return true;
 		}
 
-		GameLevel.Level next = GameLevelManager.Instance.GetNextLevel(gameData.gameLevel);
+		GameLevel.Level next = GameLevelManager.instance.GetNextLevel(gameData.mLevel);
 		if (next != GameLevel.Level.Unknown) {
 			loadStage(next, 1);
 			return true;
 		}
 
-		MessagePanelManager.Instance.showMessage(I18N.get("msg.nomorestage"));
+		MessagePanelManager.instance.showMessage(I18N.get("msg.nomorestage"));
 		return false;
 	}
 
 	private void saveGame() {
-		gameData.lastTime = GameTimer.instance.getTime();
+		gameData.mTime = GameTimer.instance.getTime();
 		gameData.saveGame();
 		SPlayerPrefs.Save();
 	}
@@ -177,23 +177,23 @@ public partial class GameController : App.Manager<GameController> {
 		GameSave gameSave = GameSave.instance();
 		// Read before setStageComplete so that replaying a finished stage does not unlock another
 		// stage.
-		bool isStageFinished = gameSave.isStageFinished(gameData.gameLevel, gameData.stageIndex);
-		gameSave.setStageComplete(gameData.gameLevel, gameData.stageIndex, finishedTime);
+		bool isStageFinished = gameSave.isStageFinished(gameData.mLevel, gameData.mStageNo);
+		gameSave.setStageComplete(gameData.mLevel, gameData.mStageNo, finishedTime);
 
-		if (!isStageFinished && GameLevelManager.Instance.HasNextStage(gameData.gameLevel, gameData.stageIndex)) {
-			gameSave.unlockNewStage(gameData.gameLevel);
+		if (!isStageFinished && GameLevelManager.instance.HasNextStage(gameData.mLevel, gameData.mStageNo)) {
+			gameSave.unlockNewStage(gameData.mLevel);
 		}
 		
-		int total = GameLevelManager.Instance.GetGameLevel(gameData.gameLevel).getTotalStage();
-		int finishedCount = gameSave.getLevelFinishedCount(gameData.gameLevel);
+		int total = GameLevelManager.instance.GetGameLevel(gameData.mLevel).getTotalStage();
+		int finishedCount = gameSave.getLevelFinishedCount(gameData.mLevel);
 		// A level unlocks the next one once at least half its stages are done: with 15 stages, 8
 		// finished gives 16 >= 15.
 		if ((finishedCount * 2) >= total) {
-			gameSave.unlockNewLevel(gameData.gameLevel);
-			GMSManager.Instance.UnlockLevel(gameData.gameLevel);
+			gameSave.unlockNewLevel(gameData.mLevel);
+			GMSManager.instance.UnlockLevel(gameData.mLevel);
 		}
 		if (finishedCount >= total) {
-			GMSManager.Instance.MasterLevel(gameData.gameLevel);
+			GMSManager.instance.MasterLevel(gameData.mLevel);
 		}
 
 		gameSave.save();
@@ -201,11 +201,11 @@ public partial class GameController : App.Manager<GameController> {
 		// Writes the finish time and pass flag into the saved game as well as the stage records.
 		saveGame();
 		
-		MenuController.Instance.openFinishedMenu(finishedTime,
-			gameSave.getStageBestTime(gameData.gameLevel, gameData.stageIndex));
+		MenuController.instance.openFinishedMenu(finishedTime,
+			gameSave.getStageBestTime(gameData.mLevel, gameData.mStageNo));
 		
-		SoundManager.Instance.playPitch(pitchIndexies);
-		StartCoroutine(AdsBannerManager.Instance.showFullScreenAds());
+		SoundManager.instance.playPitch(pitchIndexies);
+		StartCoroutine(AdsBannerManager.instance.showFullScreenAds());
 	}
 
 	/* For Finish Menu */	
@@ -217,25 +217,25 @@ public partial class GameController : App.Manager<GameController> {
 	
 	IEnumerator updateAllUI() {
 		finishGameLoaded = false;
-		UIManager.Instance.reset();
+		UIManager.instance.reset();
 
 		// Drawing waits for the ad banner, polling every 0.2 s, presumably so the board layout
 		// accounts for it.
-		while (!(AdsBannerManager.Instance.isReady)) {
+		while (!(AdsBannerManager.instance.isReady)) {
 			yield return new WaitForSeconds(0.2f);
 		}
 		
-		UIManager.Instance.drawGameBoard(gameData.gameBoard.nodes);
-		UIManager.Instance.drawQuestion(gameData.gameBoard.questions);
+		UIManager.instance.drawGameBoard(gameData.mGameStage.mBoard);
+		UIManager.instance.drawQuestion(gameData.mGameStage.mQuestionArray);
 		int wrongPosition = getWrongPosition();
-		UIManager.Instance.drawTilePath(gameData.selected.ToArray(), wrongPosition);
-		UIManager.Instance.updateDifficultyDisplay(gameData.gameLevel, gameData.stageIndex);
+		UIManager.instance.drawTilePath(gameData.mSelectedNodes.ToArray(), wrongPosition);
+		UIManager.instance.updateDifficultyDisplay(gameData.mLevel, gameData.mStageNo);
 		
 		// Highlighting and tile selection run after the frame ends, once the drawn board exists.
 		yield return new WaitForEndOfFrame();
-		UIManager.Instance.highlightQuestionTile(gameData.selected.ToArray(), wrongPosition);
-		foreach (Node n in gameData.selected) {
-			UIManager.Instance.selectTile((int)n.getPosition().x, (int)n.getPosition().y, true);
+		UIManager.instance.highlightQuestionTile(gameData.mSelectedNodes.ToArray(), wrongPosition);
+		foreach (Node n in gameData.mSelectedNodes) {
+			UIManager.instance.selectTile((int)n.getPosition().x, (int)n.getPosition().y, true);
 		}
 		finishGameLoaded = true;
 	}
@@ -243,10 +243,10 @@ public partial class GameController : App.Manager<GameController> {
 	private void checkGameFinish() {
 		// Finished only when the path has exactly as many tiles as the question and every number
 		// matches in order.
-		if (gameData.selected.Count == gameData.gameBoard.questions.Length) {
+		if (gameData.mSelectedNodes.Count == gameData.mGameStage.mQuestionArray.Length) {
 			bool completed = true;
-			for (int i = 0, count = gameData.selected.Count; i < count; i++) {
-				if (gameData.selected[i].getNumber() != gameData.gameBoard.questions[i].getNumber()) {
+			for (int i = 0, count = gameData.mSelectedNodes.Count; i < count; i++) {
+				if (gameData.mSelectedNodes[i].getNumber() != gameData.mGameStage.mQuestionArray[i].getNumber()) {
 					completed = false;
 					break;
 				}
@@ -254,7 +254,7 @@ public partial class GameController : App.Manager<GameController> {
 
 			if (completed) {
 				onGameFinishedHandler = true;
-				gameData.isPass = true;
+				gameData.mIsFinished = true;
 				
 			}
 		}
@@ -267,15 +267,15 @@ public partial class GameController : App.Manager<GameController> {
 	/// </summary>
 	private bool isSelectable(int x, int y) {
 		// allow 1st selection
-		if (gameData.selected.Count == 0)
+		if (gameData.mSelectedNodes.Count == 0)
 			return true;
 
 		// no selected node must match with selected one, so check if selected already
 		Vector2 vX = new Vector2(x, y);
-		foreach(Node n in gameData.selected)
+		foreach(Node n in gameData.mSelectedNodes)
 			if (n.getPosition() == vX) return false;
 
-		Node cNode = gameData.gameBoard.nodes[x, y];
+		Node cNode = gameData.mGameStage.mBoard[x, y];
 		
 		// is linked, so allow select
 		return cNode.isLinked(getLastSelectedNode());
@@ -283,7 +283,7 @@ public partial class GameController : App.Manager<GameController> {
 
 	private Node getLastSelectedNode() {
 		// Callers must ensure the path is not empty; an empty list throws here.
-		return gameData.selected[gameData.selected.Count - 1];
+		return gameData.mSelectedNodes[gameData.mSelectedNodes.Count - 1];
 	}
 
 	/// <summary>
@@ -293,9 +293,9 @@ public partial class GameController : App.Manager<GameController> {
 	private int getWrongPosition() {
 		int wrongPosition = -1;
 		
-		for (int i = 0, count = gameData.selected.Count; i < count; i++) {
-			Node sel = gameData.selected[i];
-			Node q = gameData.gameBoard.questions[i];
+		for (int i = 0, count = gameData.mSelectedNodes.Count; i < count; i++) {
+			Node sel = gameData.mSelectedNodes[i];
+			Node q = gameData.mGameStage.mQuestionArray[i];
 			
 			if (sel.getNumber() != q.getNumber()) {
 				wrongPosition = i;
@@ -311,30 +311,30 @@ public partial class GameController : App.Manager<GameController> {
 		if (previousX != -1 && previousY != -1 && !isAtSelectedPosition(previousX, previousY, -1)) {
 			int selectedPosition = getSelectedPosition(previousX, previousY);
 			if (selectedPosition != -1) {
-				moveBack(gameData.selected.Count - selectedPosition - 1);
+				moveBack(gameData.mSelectedNodes.Count - selectedPosition - 1);
 			}
 		}
 
 		// only select when not selected and movable
 		if (isSelectable(x, y)) {
 			// get statistic and add selected
-			Node n = gameData.gameBoard.nodes[x,y];
-			gameData.selected.Add(n);
+			Node n = gameData.mGameStage.mBoard[x,y];
+			gameData.mSelectedNodes.Add(n);
 
 			// set tile to UI
-			Node ans = gameData.gameBoard.questions[gameData.selected.Count - 1];
+			Node ans = gameData.mGameStage.mQuestionArray[gameData.mSelectedNodes.Count - 1];
 
-			UIManager.Instance.selectTile(x, y, true);
+			UIManager.instance.selectTile(x, y, true);
 			int wrongPosition = getWrongPosition();
-			UIManager.Instance.drawTilePath(gameData.selected.ToArray(), wrongPosition);
-			UIManager.Instance.highlightQuestionTile(gameData.selected.ToArray(), wrongPosition);
+			UIManager.instance.drawTilePath(gameData.mSelectedNodes.ToArray(), wrongPosition);
+			UIManager.instance.highlightQuestionTile(gameData.mSelectedNodes.ToArray(), wrongPosition);
 			
 			// tile is correct, play sound
 			if (wrongPosition == -1 && n.getNumber() == ans.getNumber()) {
 				// Pitch index is the tile number minus one, so tile number 1 plays pitch 0.
-				SoundManager.Instance.playPitch(n.getNumber() - 1);
+				SoundManager.instance.playPitch(n.getNumber() - 1);
 			} else
-				SoundManager.Instance.playWrongPitch();
+				SoundManager.instance.playWrongPitch();
 
 			checkGameFinish();
 			return true;
@@ -359,15 +359,15 @@ public partial class GameController : App.Manager<GameController> {
 	private bool moveBack(int backCount = 1) {
 		// Removes from the end of the path; a count larger than the path removes nothing and
 		// returns false.
-		if (gameData.selected.Count >= backCount) {
+		if (gameData.mSelectedNodes.Count >= backCount) {
 			for (; backCount > 0; backCount--) {
-				Node n = gameData.selected[gameData.selected.Count - backCount];
-				gameData.selected.RemoveAt(gameData.selected.Count - backCount);
-				UIManager.Instance.selectTile((int)n.getPosition().x, (int)n.getPosition().y, false);
+				Node n = gameData.mSelectedNodes[gameData.mSelectedNodes.Count - backCount];
+				gameData.mSelectedNodes.RemoveAt(gameData.mSelectedNodes.Count - backCount);
+				UIManager.instance.selectTile((int)n.getPosition().x, (int)n.getPosition().y, false);
 			}
 			int wrongPosition = getWrongPosition();
-			UIManager.Instance.drawTilePath(gameData.selected.ToArray(), wrongPosition);
-			UIManager.Instance.highlightQuestionTile(gameData.selected.ToArray(), wrongPosition);
+			UIManager.instance.drawTilePath(gameData.mSelectedNodes.ToArray(), wrongPosition);
+			UIManager.instance.highlightQuestionTile(gameData.mSelectedNodes.ToArray(), wrongPosition);
 
 			return true;
 		}
@@ -379,11 +379,11 @@ public partial class GameController : App.Manager<GameController> {
 		int selectPos = checkAt;
 		// A negative checkAt counts from the end: -1 is the last tile, -2 the one before it.
 		if (checkAt < 0)
-			selectPos += gameData.selected.Count;
+			selectPos += gameData.mSelectedNodes.Count;
 
-		if (selectPos >= 0 && selectPos < gameData.selected.Count) {
-			Node n = gameData.gameBoard.nodes[x, y];
-			Node s = gameData.selected[selectPos];
+		if (selectPos >= 0 && selectPos < gameData.mSelectedNodes.Count) {
+			Node n = gameData.mGameStage.mBoard[x, y];
+			Node s = gameData.mSelectedNodes[selectPos];
 			return n == s;
 		}
 		
@@ -391,8 +391,8 @@ public partial class GameController : App.Manager<GameController> {
 	}
 
 	private int getSelectedPosition(int x, int y) {
-		for (int i = 0, count = gameData.selected.Count; i < count; i++) {
-			Node n = gameData.selected[i];
+		for (int i = 0, count = gameData.mSelectedNodes.Count; i < count; i++) {
+			Node n = gameData.mSelectedNodes[i];
 
 			if (n.getPosition().x == x) {
 				if(n.getPosition().y == y) {
@@ -406,9 +406,9 @@ public partial class GameController : App.Manager<GameController> {
 
 	private void clearIfLastNode(int x, int y) {
 		// Lifting on the only selected tile clears the path, so a single tile can be deselected.
-		if (gameData.selected.Count == 1) {
-			if (gameData.selected[0].getPosition().x == x) {
-				if (gameData.selected[0].getPosition().y == y) {
+		if (gameData.mSelectedNodes.Count == 1) {
+			if (gameData.mSelectedNodes[0].getPosition().x == x) {
+				if (gameData.mSelectedNodes[0].getPosition().y == y) {
 					clearAllSelected();
 				}
 			}
@@ -416,12 +416,12 @@ public partial class GameController : App.Manager<GameController> {
 	}
 
 	void clearAllSelected() {
-		foreach (Node n in gameData.selected) {
-			UIManager.Instance.selectTile((int)n.getPosition().x, (int)n.getPosition().y, false);
+		foreach (Node n in gameData.mSelectedNodes) {
+			UIManager.instance.selectTile((int)n.getPosition().x, (int)n.getPosition().y, false);
 		}
-		gameData.selected.Clear();
-		UIManager.Instance.drawTilePath(gameData.selected.ToArray(), -1);
-		UIManager.Instance.highlightQuestionTile(gameData.selected.ToArray(), -1);
+		gameData.mSelectedNodes.Clear();
+		UIManager.instance.drawTilePath(gameData.mSelectedNodes.ToArray(), -1);
+		UIManager.instance.highlightQuestionTile(gameData.mSelectedNodes.ToArray(), -1);
 	}
 
 	/* Event Handler */
@@ -455,7 +455,7 @@ public partial class GameController : App.Manager<GameController> {
 		}
 
 		public void OnTouchBegin() {
-			GameObject curTouch = Touchable.PrimaryTouch;
+			GameObject curTouch = Touchable.onTouchReceiver;
 			if (!beginTouch && curTouch != null) {
 				beginTouch = true;
 				Tile startTile = curTouch.GetComponent<Tile>();
@@ -467,7 +467,7 @@ public partial class GameController : App.Manager<GameController> {
 				} else {
 					int position = gc.getSelectedPosition(startTile.getPositionX(), startTile.getPositionY());
 					if (position != -1) {
-						UIManager.Instance.setDimTilePath(true, position + 1);
+						UIManager.instance.setDimTilePath(true, position + 1);
 					} else {
 						beginTouch = false;
 					}
@@ -477,7 +477,7 @@ public partial class GameController : App.Manager<GameController> {
 
 		public void OnTouchMoved() {
 			if (beginTouch) {
-				GameObject curTouch = Touchable.PrimaryTouch;
+				GameObject curTouch = Touchable.onTouchReceiver;
 				if (curTouch != null) {
 					Tile currentTile = curTouch.GetComponent<Tile>();
 					if (currentTile == previousTile) {
@@ -502,16 +502,16 @@ public partial class GameController : App.Manager<GameController> {
 			previousTile = null;
 			preventTap = false;
 
-			GameObject curTouch = Touchable.PrimaryTouch;
+			GameObject curTouch = Touchable.onTouchReceiver;
 			if (curTouch != null) {
 				Tile currentTile = curTouch.GetComponent<Tile>();
 				if (currentTile != null) {
 					gc.clearIfLastNode(currentTile.getPositionX(), currentTile.getPositionY());
-					UIManager.Instance.setDimTilePath(false, gc.getSelectedPosition(currentTile.getPositionX(), currentTile.getPositionY()) + 1);
+					UIManager.instance.setDimTilePath(false, gc.getSelectedPosition(currentTile.getPositionX(), currentTile.getPositionY()) + 1);
 				}
 			} else {
 				// No tile under the finger on release, so the whole path is undimmed.
-				UIManager.Instance.setDimTilePath(false, 0);
+				UIManager.instance.setDimTilePath(false, 0);
 			}
 		}
 
@@ -519,7 +519,7 @@ public partial class GameController : App.Manager<GameController> {
 			if (hadMovedTo)
 				return;
 			
-			GameObject curTouch = Touchable.PrimaryTouch;
+			GameObject curTouch = Touchable.onTouchReceiver;
 			if (curTouch != null) {
 				Tile curTile = curTouch.GetComponent<Tile>();
 				// A plain tap on the last selected tile removes it.

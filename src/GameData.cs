@@ -27,6 +27,8 @@ public class GameData
 
     public float mTime = 0f;
 
+    public bool autoLinkGMS = false;
+
 	// json save data version (reserve use)
 	private int saveDataVersion = 1;
 
@@ -85,7 +87,7 @@ public class GameData
 
 		// The stage is rebuilt from its level definition before the selected cells are read,
 		// because those cells are looked up in mGameStage.mBoard.
-		mGameStage = GameLevelManager.get.GetGameLevel(mLevel).getStageObj(mStageNo);
+		mGameStage = GameLevelManager.instance.GetGameLevel(mLevel).getStageObj(mStageNo);
 
         mSelectedNodes = new List<Node>();
         string selectNodeCoord = jsonnode["selectedNode"].Value;
@@ -188,7 +190,7 @@ public class GameData
         {
             mLevel = level,
             mStageNo = stageNumber,
-            mGameStage = GameLevelManager.get.GetGameLevel(level).getStageObj(stageNumber)
+            mGameStage = GameLevelManager.instance.GetGameLevel(level).getStageObj(stageNumber)
         };
     }
 

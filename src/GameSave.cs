@@ -327,7 +327,7 @@ public class GameSave
         if (sarr.Count != 0)
         {
             int newlyUnlockStage = sarr[sarr.Count - 1] + 1;
-			if (newlyUnlockStage <= GameLevelManager.get.GetGameLevel(level).getTotalStage())
+			if (newlyUnlockStage <= GameLevelManager.instance.GetGameLevel(level).getTotalStage())
             {
 				stageSaveData2[level.ToString()][newlyUnlockStage.ToString()]["unlock"].AsBool = true;
                 sarr.Add(newlyUnlockStage);
@@ -382,7 +382,7 @@ public class GameSave
 
     public bool unlockNewLevel(State currentlevel)
     {
-        return unlockLevel(GameLevelManager.get.GetNextLevel(currentlevel));
+        return unlockLevel(GameLevelManager.instance.GetNextLevel(currentlevel));
     }
 
 	/// <summary>

@@ -34,7 +34,7 @@ public class GameTimer : MonoBehaviour
 	{
 		// Refreshes the text only while counting, so a stopped or reset timer keeps the text
 		// written by stopTimer or reset.
-		if(timer.state == TimeCounter.TimeCounterState.Counting) // if counting again
+		if(timer.status == TimeCounter.STATUS.Counting) // if counting again
 		{
 			updateDisplay(); // update display
 		}

@@ -16,8 +16,8 @@ public class MenuButton : MonoBehaviour
 	{
 		menuItem = p_item;
 		
-		// Items with action NONE keep the Touchable's own tap setup untouched.
-		if(menuItem.action != MenuController.Action.NONE) // dynamic action
+		// Items with no action (null) keep the Touchable's own tap setup untouched.
+		if(menuItem.onTap() != null) // dynamic action
 		{
 			Touchable tObj = GetComponent<Touchable>();
 			// Taps are routed to the menu controller, with the item itself passed as the
@@ -34,9 +34,9 @@ public class MenuButton : MonoBehaviour
 		displayText.text = menuItem.ToString();
 		displayText.renderer.material.color = menuItem.color;
 		// A fontSize of zero means keep the size set on the TextMesh.
-		if(menuItem.fontSize != 0)
+		if(menuItem.size != 0)
 		{
-			displayText.fontSize = menuItem.fontSize;
+			displayText.fontSize = menuItem.size;
 		}		
 	}
 }

@@ -72,10 +72,10 @@ public class MenuController : App.Manager<MenuController> {
         var items = new List<MenuItem>();
 
         GameData gameData = GameController.instance.gameData;
-        if (gameData.elapsedTime == 0f) {
+        if (gameData.mTime == 0f) {
             // Game just started (not yet solved any puzzle)
             items.Add(new MenuItem("menu.main.start", "onMenuCloseTap", MenuItem.MenuItemType.Button));
-        } else if (gameData.isFinished) {
+        } else if (gameData.mIsFinished) {
             // Level finished
             items.Add(new MenuItem("menu.finish.nextstage", "onNextStage", MenuItem.MenuItemType.Button));
         } else {
@@ -95,8 +95,8 @@ public class MenuController : App.Manager<MenuController> {
         finishedMenuItems = new List<MenuItem>();
         finishedMenuItems.Add(new MenuItem("menu.finish.nextstage", "onNextStage", MenuItem.MenuItemType.Button) { color = new Color32(0xff,0xc6,0x60,0xff), size = 120, hiddenCondition = () => {
             GameData gameData = GameController.instance.gameData;
-            bool hasNextStage = GameLevelManager.instance.HasNextStage(gameData.level, gameData.stage);
-            bool hasNextLevel = GameLevelManager.instance.GetNextLevel(gameData.level) != GameLevel.Level.Unknown;
+            bool hasNextStage = GameLevelManager.instance.HasNextStage(gameData.mLevel, gameData.mStageNo);
+            bool hasNextLevel = GameLevelManager.instance.GetNextLevel(gameData.mLevel) != GameLevel.Level.Unknown;
             // Next stage is hidden only when neither another stage in this level nor a following
             // level exists.
             return ! hasNextLevel && ! hasNextStage;
@@ -274,7 +274,7 @@ public class MenuController : App.Manager<MenuController> {
         menuStack.Push(getMainMenuItems());
         menuStack.Push(levelMenuItems);
 
-        _onLevelSelected(GameController.instance.gameData.level);
+        _onLevelSelected(GameController.instance.gameData.mLevel);
     }
 
     void onNextStage() {
@@ -340,7 +340,7 @@ public class MenuController : App.Manager<MenuController> {
         Settings.setInt(Settings.Key.sfx, sfxSetting);
 
         // Only the tapped button is redrawn, so its label picks up the new setting value.
-        var touched = Touchable.touched;
+        var touched = Touchable.onTouchReceiver;
         if (touched != null) {
             var touchedMenuButton = touched.GetComponent<MenuButton>();
             if (touchedMenuButton != null) {
@@ -493,7 +493,7 @@ public class MenuController : App.Manager<MenuController> {
 
             // Horizontal Anchor: First element for each row is Left, others are right.
             curObj2D.horizontalAnchorTarget = (i % columns == 0) ? parentObj2D : prevObj2D ?? parentObj2D;
-            curObj2D.horizontalAnchor = (curObj2D.horizontalAnchorTarget == parentObj2D) ? Object2D.HAnchor.Left : Object2D.HAnchor.Right;
+            curObj2D.horizontalAnchor = (curObj2D.horizontalAnchorTarget == parentObj2D) ? Object2D.HAnchor.LeftInside : Object2D.HAnchor.RightOutside;
             if (curObj2D.horizontalAnchorTarget == parentObj2D) {
                 curObj2D.isHorizontalAnchorTargetCenterPivot = false;
             }
@@ -503,7 +503,7 @@ public class MenuController : App.Manager<MenuController> {
                 verticalAnchorTarget = prevObj2D;
             }
             curObj2D.verticalAnchorTarget = verticalAnchorTarget;
-            curObj2D.verticalAnchor = (verticalAnchorTarget == parentObj2D) ? Object2D.VAnchor.Top : Object2D.VAnchor.Bottom;
+            curObj2D.verticalAnchor = (verticalAnchorTarget == parentObj2D) ? Object2D.VAnchor.TopInside : Object2D.VAnchor.BottomOutside;
             if (curObj2D.verticalAnchorTarget == parentObj2D) {
                 curObj2D.isVerticalAnchorTargetCenterPivot = false;
             }
@@ -659,7 +659,7 @@ public class MenuController : App.Manager<MenuController> {
         }
 
         public override bool isActive() {
-            return GameController.instance.gameData.level == level;
+            return GameController.instance.gameData.mLevel == level;
         }
 
         public bool isUnlocked() {

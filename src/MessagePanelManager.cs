@@ -26,12 +26,12 @@ public class MessagePanelManager : App.Manager<MessagePanelManager> {
         panel.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => {
             Destroy(panel);
             self.canvas.transform.Find("Overlay").gameObject.SetActive(false);
-            Singleton<TouchController>.Instance.enable();
+            App.Manager<TouchController>.instance.enable();
         });
 
         // Touch input stays disabled until the close button is clicked; that handler re-enables it
         // and hides the overlay.
         canvas.transform.Find("Overlay").gameObject.SetActive(true);
-        Singleton<TouchController>.Instance.disable();
+        App.Manager<TouchController>.instance.disable();
     }
 }

@@ -194,7 +194,7 @@ public class StageMenuButton : MenuButton
 			// stage item's level.
 			if(menuItem is MenuController.StageMenuItem) // if a level menu item
 			{
-				renderer.material = MaterialManager.get (MaterialKey.BACKGROUND[(menuItem as MenuController.StageMenuItem).levelCategory]);
+				renderer.material = MaterialManager.get (MaterialKey.BACKGROUND[(menuItem as MenuController.StageMenuItem).level]);
 			}
 			else
 			{
@@ -213,7 +213,7 @@ public class StageMenuButton : MenuButton
 		case STATUS.FINISHED:
 			// Assumes FINISHED was set from a stage item; a non-stage item cannot reach this state
 			// since status only changes for stage items.
-			renderer.material = MaterialManager.get (MaterialKey.FINISHED_BACKGROUND[(menuItem as MenuController.StageMenuItem).levelCategory]);
+			renderer.material = MaterialManager.get (MaterialKey.FINISHED_BACKGROUND[(menuItem as MenuController.StageMenuItem).level]);
 			lockIcon.SetActive(false);
 			finishIcon.SetActive(true);
 			displayText.gameObject.SetActive(true);

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-public class TouchController : Singleton<TouchController>
+public class TouchController : App.Manager<TouchController>
 {
 
 

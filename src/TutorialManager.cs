@@ -93,8 +93,8 @@ public class TutorialManager : Manager<TutorialManager>
             mIsShowTutorial = true;
 
             // stop the game.
-            Singleton<TouchController>.Instance.disable();
-            GameTimer.get.stopTimer();
+            App.Manager<TouchController>.instance.disable();
+            GameTimer.instance.stopTimer();
         }
         else
         {
@@ -111,8 +111,8 @@ public class TutorialManager : Manager<TutorialManager>
     {
         mIsShowTutorial = false;
 
-        Singleton<TouchController>.Instance.enable();
-        GameTimer.get.startTimer();
+        App.Manager<TouchController>.instance.enable();
+        GameTimer.instance.startTimer();
 
         setFinishedTutorial();
 
@@ -124,7 +124,7 @@ public class TutorialManager : Manager<TutorialManager>
     {
         if (mHintGO != null)
         {
-            GameController gameController = GameController.get;
+            GameController gameController = GameController.instance;
             // The hint applies only to stage 1 of the Tutorial level; on any other stage nothing
             // changes.
             if (gameController.gameData.mLevel == GameLevel.Level.Tutorial && gameController.gameData.mStageNo == 1)

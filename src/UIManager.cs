@@ -379,8 +379,8 @@ public class UIManager : App.Manager<UIManager> {
     MenuButton mb = Instantiate(this.menuButtonPrefab) as MenuButton;
     mb.gameObject.SetActive(false);
 
-    this.levelBackground1.renderer.material = MaterialManager.get(StageMenuButton.MaterialKey.byLevel[level]);
-    this.levelBackground2.renderer.material = MaterialManager.get(StageMenuButton.MaterialKey.byLevel[level]);
+    this.levelBackground1.renderer.material = MaterialManager.get(StageMenuButton.MaterialKey.BACKGROUND[level]);
+    this.levelBackground2.renderer.material = MaterialManager.get(StageMenuButton.MaterialKey.BACKGROUND[level]);
 
     Destroy(mb.gameObject);
   }
@@ -388,20 +388,20 @@ public class UIManager : App.Manager<UIManager> {
   public void languageChangeHandler (Settings.Key key) {
     // Only a language change alters the level text.
     if (key == Settings.Key.language) {
-      updateDifficultyDisplay(GameController.instance.gameData.level, GameController.instance.gameData.stage);
+      updateDifficultyDisplay(GameController.instance.gameData.mLevel, GameController.instance.gameData.mStageNo);
     }
   }
 
   public void menuOpenedHandler () {
     // Tile Dim
     Color from = new Color32(180, 180, 180, 255);
-    // This assumes backgroundMaterials is at least as long as numberMaterials.
-    for (int i = 0, ii = Tile.numberMaterials.Length; i < ii; i++) {
-      MaterialTween.ColorFrom(Tile.numberMaterials[i], from, 0.2f, 0f);
-      MaterialTween.ColorFrom(Tile.backgroundMaterials[i], from, 0.2f, 0f);
+    // This assumes partialMaterial is at least as long as material.
+    for (int i = 0, ii = Tile.material.Length; i < ii; i++) {
+      MaterialTween.ColorFrom(Tile.material[i], from, 0.2f, 0f);
+      MaterialTween.ColorFrom(Tile.partialMaterial[i], from, 0.2f, 0f);
       // The tween is paused right after it starts and resumed in menuClosedHandler.
-      MaterialTween.Pause(Tile.numberMaterials[i]);
-      MaterialTween.Pause(Tile.backgroundMaterials[i]);
+      MaterialTween.Pause(Tile.material[i]);
+      MaterialTween.Pause(Tile.partialMaterial[i]);
     }
 
     // Background Dim
@@ -411,9 +411,9 @@ public class UIManager : App.Manager<UIManager> {
   }
 
   public void menuClosedHandler () {
-    for (int i = 0, ii = Tile.numberMaterials.Length; i < ii; i++) {
-      MaterialTween.Resume(Tile.numberMaterials[i]);
-      MaterialTween.Resume(Tile.backgroundMaterials[i]);
+    for (int i = 0, ii = Tile.material.Length; i < ii; i++) {
+      MaterialTween.Resume(Tile.material[i]);
+      MaterialTween.Resume(Tile.partialMaterial[i]);
     }
 
     MaterialTween.Resume(this.pathContainer);
