@@ -235,8 +235,9 @@ public static class Program {
 
 		// Header: level, timer and the menu button.
 		GameObject header = Make("Header", content);
+		// Its height is in design pixels, scaled by Root2D's screen-to-design ratio.
 		Object2D headerLayout = Size(Layout(header, null, Object2D.HAnchor.LeftInside, bannerLayout, Object2D.VAnchor.BottomOutside),
-			WPercent, 1, Object2D.HeightLengthType.DP, 56);
+			WPercent, 1, Object2D.HeightLengthType.RelativePixel, 168);
 		GameObject levelBackground1 = Make("LevelBackground1", header.transform);
 		Draw<MeshRenderer>(levelBackground1, Color.white);
 		Size(Layout(levelBackground1, headerLayout, Object2D.HAnchor.LeftInside, headerLayout, Object2D.VAnchor.TopInside),
@@ -309,7 +310,9 @@ public static class Program {
 		GameObject gridButton = Prefab(new GameObject("MenuGridButton"));
 		Draw<MeshRenderer>(gridButton, Color.white);
 		Touch(gridButton, null, null);
-		Size(gridButton.AddComponent<Object2D>(), WPercent, 0.3f, HOfWidth, 1).extraRunPasses = 2;
+		Object2D gridLayout = Size(gridButton.AddComponent<Object2D>(), WPercent, 0.3f, HOfWidth, 1);
+		gridLayout.extraRunPasses = 2;
+		gridLayout.scaleWithChild = true;
 		Label("DisplayText", gridButton.transform);
 		Draw<MeshRenderer>(Make("LockIcon", gridButton.transform, 0, 0, 0, 0.4f, 0.4f), Color.white);
 		Draw<MeshRenderer>(Make("FinishedIcon", gridButton.transform, 0.3f, -0.3f, 0, 0.3f, 0.3f), Color.white);

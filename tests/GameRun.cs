@@ -16,7 +16,10 @@ static class GameRun {
 		return Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N") + ".prefs");
 	}
 
-	public static string Run(string prefs, params string[] commands) {
+	/// <summary>
+	/// Commands are lines, or arrays of lines.
+	/// </summary>
+	public static string Run(string prefs, params object[] commands) {
 		ProcessStartInfo info = new ProcessStartInfo("dotnet", "Example.dll \"" + prefs + "\"") {
 			WorkingDirectory = AppContext.BaseDirectory,
 			RedirectStandardInput = true,
@@ -24,7 +27,7 @@ static class GameRun {
 			UseShellExecute = false
 		};
 		using (Process p = Process.Start(info)) {
-			p.StandardInput.Write(string.Join("\n", commands) + "\n");
+			p.StandardInput.Write(string.Join("\n", Script(commands)) + "\n");
 			p.StandardInput.Close();
 			string output = p.StandardOutput.ReadToEnd();
 			p.WaitForExit();
@@ -69,5 +72,25 @@ static class GameRun {
 	/// </summary>
 	public static string LastScreen(string output) {
 		return output.Substring(output.LastIndexOf("> screen"));
+	}
+}
+
+static class Prefs {
+	/// <summary>
+	/// A player-prefs file holding these keys and values, written through the game's own encrypted prefs.
+	/// </summary>
+	public static string With(params string[] keyValues) {
+		string path = GameRun.NewPrefs();
+		UnityEngine.PlayerPrefs.Open(path);
+		Midelia.SPlayerPrefs.SetSecretKey(App.Manager<App.Config>.instance.get("cipher.key", ""), App.Manager<App.Config>.instance.get("cipher.iv", ""));
+		for (int i = 0; i < keyValues.Length; i += 2) Midelia.SPlayerPrefs.SetString(keyValues[i], keyValues[i + 1]);
+		UnityEngine.PlayerPrefs.Save();
+		return path;
+	}
+
+	public static string Game(int level, int stage, bool finished, params string[] more) {
+		return With(new[] { "tutorial_finished", "1", "currentGame",
+			"{\"v\":1,\"lv\":" + level + ",\"stage\":" + stage + ",\"finished\":" + (finished ? "true" : "false") + ",\"time\":30,\"selectedNode\":\"\"}" }
+			.Concat(more).ToArray());
 	}
 }
