@@ -22,7 +22,6 @@ namespace UnityEngine
 		public Renderer renderer { get { return owner.renderer; } }
 		public Camera camera { get { return owner.camera; } }
 		public AudioSource audio { get { return owner.audio; } }
-		public Collider collider { get { return owner.collider; } }
 
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
@@ -41,14 +40,12 @@ namespace UnityEngine
 	public class Behaviour : Component
 	{
 		public bool enabled = true;
-		public bool isActiveAndEnabled { get { return enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) { return Player.StartCoroutine(this, routine); }
 		public void StopAllCoroutines() { Player.StopCoroutines(this, null); }
-		public void StopCoroutine(Coroutine routine) { Player.StopCoroutines(this, routine); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 

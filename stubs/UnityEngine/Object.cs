@@ -51,7 +51,6 @@ namespace UnityEngine
 			return null;
 		}
 		public static Object[] FindObjectsOfType(Type type) { return Player.FindAll(type).ToArray(); }
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
 		public static Object Instantiate(Object original)
 		{
@@ -59,7 +58,6 @@ namespace UnityEngine
 			return Clone(original, go.transform.position);
 		}
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, position); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
 		static Object Clone(Object original, Vector3 position)
 		{

@@ -9,7 +9,6 @@ namespace UnityEngine
 	}
 
 	public class Texture : Object { }
-	public class Texture2D : Texture { }
 
 	public class Material : Object
 	{
@@ -23,9 +22,8 @@ namespace UnityEngine
 			shader = source.shader; mainTexture = source.mainTexture; name = source.name;
 			foreach (var kv in source.colors) colors[kv.Key] = kv.Value;
 		}
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Color color { get { return colors["_Color"]; } set { SetColor("_Color", value); } }
 		public void SetColor(string propertyName, Color c) { colors[propertyName] = c; }
-		public Color GetColor(string propertyName) { Color c; return colors.TryGetValue(propertyName, out c) ? c : new Color(0, 0, 0, 0); }
 	}
 
 	public class Renderer : Component
@@ -57,18 +55,11 @@ namespace UnityEngine
 	public class LineRenderer : Renderer
 	{
 		[NoCopy] List<Vector3> points = new List<Vector3>();
-		public float startWidth, endWidth;
 
 		internal override void AfterCopy(Component source) { points = new List<Vector3>(((LineRenderer)source).points); }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetVertexCount(int count) { positionCount = count; }
-		public int positionCount
-		{
-			get { return points.Count; }
-			set { while (points.Count < value) points.Add(Vector3.zero); if (points.Count > value) points.RemoveRange(value, points.Count - value); }
-		}
+		public void SetWidth(float start, float end) { }
+		public void SetVertexCount(int count) { while (points.Count < count) points.Add(Vector3.zero); if (points.Count > count) points.RemoveRange(count, points.Count - count); }
 		public void SetPosition(int index, Vector3 position) { points[index] = position; }
-		public Vector3 GetPosition(int index) { return points[index]; }
 	}
 
 	public class TextMesh : Component
@@ -83,10 +74,6 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public bool mute;
-		public float volume = 1f;
-		public AudioClip clip;
 		public void PlayOneShot(AudioClip clip) { if (!mute) Player.Output("[sound] " + (clip == null ? "Null" : clip.name)); }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { PlayOneShot(clip); }
-		public void Play() { PlayOneShot(clip); }
 	}
 }

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): Time, Screen, Input, Debug, Application, PlayerPrefs, Resources and Social.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -11,12 +10,10 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static readonly Stopwatch clock = Stopwatch.StartNew();
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; } = 0.02f;
 		public static float fixedDeltaTime { get; internal set; } = 0.02f;
 		public static int frameCount { get; internal set; }
-		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 	}
 
 	public static class Screen
@@ -34,7 +31,6 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public static class Input
@@ -54,7 +50,7 @@ namespace UnityEngine
 		// Stand-in API: input seen during the next frame only.
 		public static void SimulateTouch(TouchPhase phase, Vector2 position, Vector2 deltaPosition)
 		{
-			frameTouches.Add(new Touch { fingerId = frameTouches.Count, phase = phase, position = position, deltaPosition = deltaPosition, tapCount = 1 });
+			frameTouches.Add(new Touch { fingerId = frameTouches.Count, phase = phase, position = position, deltaPosition = deltaPosition });
 		}
 		public static void SimulateKeyDown(KeyCode key) { keysDown.Add(key); }
 		internal static void EndFrame() { frameTouches.Clear(); keysDown.Clear(); }
@@ -66,14 +62,12 @@ namespace UnityEngine
 		public static void Log(object message) { Player.Output("[log] " + Text(message)); }
 		public static void LogWarning(object message) { Player.Output("[warning] " + Text(message)); }
 		public static void LogError(object message) { Player.Output("[error] " + Text(message)); }
-		public static void LogException(Exception exception) { Messages.LogException(exception); }
 	}
 
 	public static class Application
 	{
 		public static int loadedLevel { get; internal set; } = -1;
 		public static string loadedLevelName { get; internal set; } = "";
-		public static bool isPlaying { get { return true; } }
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static void LoadLevel(string name) { Player.QueueLoad(name); }
 		public static void LoadLevel(int index) { Player.QueueLoad(Player.SceneName(index)); }
@@ -101,12 +95,6 @@ namespace UnityEngine
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { string v; return values.TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetString(string key, string value) { values[key] = value; }
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue) { int i; return values.TryGetValue(key, out string v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out i) ? i : defaultValue; }
-		public static void SetInt(string key, int value) { values[key] = value.ToString(CultureInfo.InvariantCulture); }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { float f; return values.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : defaultValue; }
-		public static void SetFloat(string key, float value) { values[key] = value.ToString("R", CultureInfo.InvariantCulture); }
 	}
 
 	public class TextAsset : Object
@@ -136,7 +124,6 @@ namespace UnityEngine
 		public bool authenticated { get; private set; }
 		public string userName { get; private set; } = "";
 		public string id { get; private set; } = "";
-		public bool underage { get { return false; } }
 		public void Authenticate(Action<bool> callback)
 		{
 			authenticated = true; userName = "Player"; id = "local-player";

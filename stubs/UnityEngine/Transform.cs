@@ -73,12 +73,6 @@ namespace UnityEngine
 			foreach (Transform c in children.ToArray()) c.SetParent(null, true);
 		}
 
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t._parent) if (t == p) return true;
-			return false;
-		}
-
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}
 }
