@@ -191,7 +191,7 @@ public static class Program {
 		return o;
 	}
 
-	static Touchable Touch(GameObject go, GameObject target, string message, float centerX = 0, float centerY = 0) {
+	static Touchable MakeTouchable(GameObject go, GameObject target, string message, float centerX = 0, float centerY = 0) {
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.center = new Vector3(centerX, centerY, 0);
 		box.size = new Vector3(1, 1, 0);
@@ -257,7 +257,7 @@ public static class Program {
 		Draw<MeshRenderer>(menuButton, Color.white);
 		Size(Layout(menuButton, headerLayout, Object2D.HAnchor.Middle, headerLayout, Object2D.VAnchor.Middle),
 			Object2D.WidthLengthType.DP, 48, HOfWidth, 1);
-		Touch(menuButton, menuControllerGO, "onMenuShowTap");
+		MakeTouchable(menuButton, menuControllerGO, "onMenuShowTap");
 
 		// Board, tile paths, question row.
 		GameObject board = Make("Board", content);
@@ -278,7 +278,7 @@ public static class Program {
 		// Prefabs: a tile, a question tile and a tile path are quads pivoted at their top-left corner.
 		GameObject tile = Prefab(new GameObject("Tile"));
 		Draw<MeshRenderer>(tile, Color.white);
-		Touch(tile, null, null, 0.5f, -0.5f);
+		MakeTouchable(tile, null, null, 0.5f, -0.5f);
 		tile.AddComponent<Tile>();
 		GameObject questionTile = Prefab(new GameObject("QuestionTile"));
 		Draw<MeshRenderer>(questionTile, Color.white, true);
@@ -298,7 +298,7 @@ public static class Program {
 
 		GameObject listButton = Prefab(new GameObject("MenuListButton"));
 		Draw<MeshRenderer>(listButton, new Color(0.3f, 0.3f, 0.35f));
-		Touch(listButton, null, null);
+		MakeTouchable(listButton, null, null);
 		Object2D listLayout = Size(Layout(listButton, null, Object2D.HAnchor.Middle, null, Object2D.VAnchor.TopInside),
 			WPercent, 1, HOfWidth, 0.14f);
 		listLayout.isHorizontalAnchorTargetCenterPivot = false;
@@ -309,7 +309,7 @@ public static class Program {
 
 		GameObject gridButton = Prefab(new GameObject("MenuGridButton"));
 		Draw<MeshRenderer>(gridButton, Color.white);
-		Touch(gridButton, null, null);
+		MakeTouchable(gridButton, null, null);
 		Object2D gridLayout = Size(gridButton.AddComponent<Object2D>(), WPercent, 0.3f, HOfWidth, 1);
 		gridLayout.extraRunPasses = 2;
 		gridLayout.scaleWithChild = true;
@@ -339,7 +339,7 @@ public static class Program {
 		menuCamera.AddComponent<Camera>();
 		GameObject closeArea = Make("CloseArea", menuCamera.transform, 540, -960, 50, 1080, 1920);
 		Draw<MeshRenderer>(closeArea, new Color(0, 0, 0, 0.5f));
-		Touch(closeArea, menuControllerGO, "onMenuCloseTap");
+		MakeTouchable(closeArea, menuControllerGO, "onMenuCloseTap");
 		GameObject menuContainer = Make("MenuContainer", menuCamera.transform, 0, 0, 10);
 		Draw<MeshRenderer>(menuContainer, new Color(0.15f, 0.15f, 0.2f));
 		Object2D menuLayout = Size(Layout(menuContainer, null, Object2D.HAnchor.Middle, null, Object2D.VAnchor.Middle),
@@ -357,7 +357,7 @@ public static class Program {
 		Draw<MeshRenderer>(closeButton, Color.white);
 		Size(Layout(closeButton, menuLayout, Object2D.HAnchor.RightInside, menuLayout, Object2D.VAnchor.TopInside),
 			Object2D.WidthLengthType.DP, 40, HOfWidth, 1);
-		Touch(closeButton, menuControllerGO, "onMenuCloseTap");
+		MakeTouchable(closeButton, menuControllerGO, "onMenuCloseTap");
 		menuCamera.SetActive(false);
 
 		MenuController menu = menuControllerGO.AddComponent<MenuController>();

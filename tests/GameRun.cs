@@ -27,7 +27,7 @@ static class GameRun {
 			UseShellExecute = false
 		};
 		using (Process p = Process.Start(info)) {
-			p.StandardInput.Write(string.Join("\n", Script(commands)) + "\n");
+			p.StandardInput.Write(string.Join("\n", commands.SelectMany(c => c as string[] ?? new[] { (string)c })) + "\n");
 			p.StandardInput.Close();
 			string output = p.StandardOutput.ReadToEnd();
 			p.WaitForExit();
@@ -61,10 +61,6 @@ static class GameRun {
 		commands.Add("up Main Camera/Content/Board/" + path[path.Length - 1]);
 		commands.Add("wait 2");
 		return commands.ToArray();
-	}
-
-	public static string[] Script(params object[] parts) {
-		return parts.SelectMany(p => p is string ? new[] { (string)p } : (string[])p).ToArray();
 	}
 
 	/// <summary>
