@@ -31,6 +31,7 @@ static class GameRun {
 			p.StandardInput.Close();
 			string output = p.StandardOutput.ReadToEnd();
 			p.WaitForExit();
+			Assert.DoesNotContain(output.Split('\n'), line => line.StartsWith("[error]") || line.StartsWith("! "));
 			return output;
 		}
 	}

@@ -135,7 +135,7 @@ public class JobTests {
 	public void LevelAndStageSelectShowLocksAndLoadOpenStages() {
 		string output = Run(Prefs.Game(0, 1, false), "wait 1", Tap(Items + "1"), "screen",
 			Tap(Items + "1"), Tap(Items + "0"), "screen",
-			Tap(Items + "2"), "screen", Tap(Items + "1"), "screen");
+			Tap(Items + "2"), "screen", Tap(Items + "3"), Tap(Items + "0"), "screen", Tap(Items + "1"), "screen");
 		string[] screens = output.Split("> screen");
 		Assert.Contains("\"<color=#FFC660FF>Tutorial</color> (0/3)\"", screens[1]);
 		Assert.Contains("\"<color=grey>Beginner</color>\"", screens[1]);
@@ -143,8 +143,10 @@ public class JobTests {
 		Assert.Contains("DisplayText \"«\"", screens[2]);
 		Assert.Equal(1, Count(screens[2], "LockIcon"));
 		Assert.Contains("DisplayText \"«\"", screens[3]);
-		Assert.Contains("TextLevel \"Tutorial 2\"", screens[4]);
-		Assert.DoesNotContain("Menu Camera", screens[4]);
+		// Back and in again: the fades of the first grid left the shared materials as they were.
+		Assert.Equal(4, Count(screens[4], "#AFD047FF"));
+		Assert.Contains("TextLevel \"Tutorial 2\"", screens[5]);
+		Assert.DoesNotContain("Menu Camera", screens[5]);
 	}
 
 	[Fact]

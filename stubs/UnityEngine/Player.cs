@@ -153,21 +153,12 @@ namespace UnityEngine
 			Time.frameCount++;
 			clock += Time.deltaTime;
 			Time.time = (float)clock;
-			for (bool again = true; again;)
-			{
-				again = false;
-				foreach (Component c in components.ToArray())
-				{
-					var b = c as MonoBehaviour;
-					if (b == null || !b.woken || b.started || !b.enabled || !b.Live) continue;
-					b.started = again = true;
-					Messages.Call(b, "Start", false, null);
-				}
-			}
+			StartWoken();
 			CallAll("FixedUpdate", true);
 			Resume(co => co.wait == Coroutine.Wait.Fixed);
 			CallAll("Update", true);
 			Resume(co => co.frame < Time.frameCount && (co.wait == Coroutine.Wait.Null || (co.wait == Coroutine.Wait.Seconds && Time.time + 1e-4f >= co.until)));
+			StartWoken(); // as the engine does, behaviours made during the frame start before its end
 			Resume(co => co.wait == Coroutine.Wait.EndOfFrame);
 			ProcessDestroys();
 			if (pendingLoad != null) { string name = pendingLoad; pendingLoad = null; LoadScene(name); }
@@ -178,6 +169,21 @@ namespace UnityEngine
 					if (c is MonoBehaviour && c.woken && c.Live) Messages.Call(c, "OnApplicationQuit", false, null);
 				PlayerPrefs.Save();
 				HasQuit = true;
+			}
+		}
+
+		static void StartWoken()
+		{
+			for (bool again = true; again;)
+			{
+				again = false;
+				foreach (Component c in components.ToArray())
+				{
+					var b = c as MonoBehaviour;
+					if (b == null || !b.woken || b.started || !b.enabled || !b.Live) continue;
+					b.started = again = true;
+					Messages.Call(b, "Start", false, null);
+				}
 			}
 		}
 

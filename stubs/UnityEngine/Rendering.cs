@@ -46,7 +46,7 @@ namespace UnityEngine
 				}
 				return shared;
 			}
-			set { shared = value; ownsInstance = true; }
+			set { sharedMaterial = value; }
 		}
 	}
 
