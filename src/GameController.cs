@@ -104,6 +104,8 @@ public partial class GameController : App.Manager<GameController> {
 	}
 	
 	public void onPauseRequested() {
+		if (TutorialManager.instance.mIsTutorialShow)
+			return;
 		if (TutorialManager.instance.mFirstStageHintEnable)
 			return;
 		GameTimer.instance.stopTimer();

@@ -49,17 +49,21 @@ public class JobTests {
 
 	[Fact]
 	public void TutorialPagesCloseIntoPlayWithTheHintUntilTheStageEnds() {
-		string output = Run(NewPrefs(), "wait 1", "click Canvas/Tutorial/Page1/Panel/Button", "screen",
+		string output = Run(NewPrefs(), "wait 1", "key Escape", "wait 5", "screen", "click Canvas/Tutorial/Page1/Panel/Button", "screen",
 			"click Canvas/Tutorial/Page2/Panel/Button", "wait 2", "screen", "tap " + Board + "2", Solve("Tutorial", 1), "screen");
-		Assert.Contains("Page2", Screens(output, 1));
-		Assert.Contains("\"Got it\"", Screens(output, 1));
-		string playing = Screens(output, 2);
+		// Under the pages, Escape opens no menu and the timer waits.
+		Assert.Contains("Page1", Screens(output, 1));
+		Assert.DoesNotContain("Menu Camera", Screens(output, 1));
+		Assert.Contains("TimerDisplay \"00:00\"", Screens(output, 1));
+		Assert.Contains("Page2", Screens(output, 2));
+		Assert.Contains("\"Got it\"", Screens(output, 2));
+		string playing = Screens(output, 3);
 		Assert.Contains("Hint1", playing);
 		Assert.DoesNotContain("Page2", playing);
 		Assert.Contains("TimerDisplay \"00:02\"", playing);
 		// Touch is enabled: the tap reaches the board.
 		Assert.Contains("[sound] pitch1", playing);
-		Assert.DoesNotContain("Hint1", Screens(output, 3));
+		Assert.DoesNotContain("Hint1", Screens(output, 4));
 	}
 
 	[Fact]
