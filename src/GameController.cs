@@ -317,8 +317,8 @@ public partial class GameController : App.Manager<GameController> {
 			}
 		}
 
-		// only select when not selected and movable
-		if (isSelectable(x, y)) {
+		// only select when not selected and movable, and while the path is shorter than the question
+		if (isSelectable(x, y) && gameData.mSelectedNodes.Count < gameData.mGameStage.mQuestionArray.Length) {
 			// get statistic and add selected
 			Node n = gameData.mGameStage.mBoard[x,y];
 			gameData.mSelectedNodes.Add(n);

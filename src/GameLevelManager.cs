@@ -47,8 +47,8 @@ public class GameLevelManager : App.Manager<GameLevelManager> {
 
 	public GameLevel.Level GetNextLevel(GameLevel.Level current) {
 		GameLevel.Level[] values = (GameLevel.Level[]) Enum.GetValues(typeof(GameLevel.Level));
-		// A level not in the enum gives Tutorial; the last enum value gives itself back, never
-		// Unknown.
+		// A level not in the enum gives Tutorial; the last level, Geek, gives Unknown (no next level),
+		// and Unknown gives itself back.
 		GameLevel.Level next = GameLevel.Level.Tutorial;
 		for (int i = 0, length = values. Length; i < length; i++) {
 			if (current == values[i]) {

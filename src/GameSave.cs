@@ -382,7 +382,8 @@ public class GameSave
 
     public bool unlockNewLevel(State currentlevel)
     {
-        return unlockLevel(GameLevelManager.instance.GetNextLevel(currentlevel));
+        State next = GameLevelManager.instance.GetNextLevel(currentlevel);
+        return next != State.Unknown && unlockLevel(next);
     }
 
 	/// <summary>

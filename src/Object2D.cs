@@ -120,8 +120,10 @@ public class Object2D : MonoBehaviour {
 		CalculateSize();
 		CalculatePosition();
 		
-		// Don't forget descease counter
-		passCounter --;
+		// Don't forget descease counter; it stops at zero, as a parent's pass also runs this one
+		if (passCounter > 0) {
+			passCounter --;
+		}
 		
 		// Recursive calculate
 		Object2D[] objs = this.GetComponentsInChildren<Object2D>() as Object2D[];

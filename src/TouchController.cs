@@ -100,6 +100,7 @@ public class TouchController : App.Manager<TouchController>
 
     void _OnTouchBegin(Vector2 fingerPos)
     {
+        downTouchedObj = null;
 
         Ray ray = Camera.main.ScreenPointToRay(fingerPos);
         RaycastHit hit;

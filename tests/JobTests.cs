@@ -75,7 +75,8 @@ public class JobTests {
 			"tap " + Board + "5", "wait 1", "screen",
 			"tap " + Board + "2", "wait 1", "screen",
 			"down " + Board + "2", "move " + Board + "5", "move " + Board + "8", "up " + Board + "8",
-			"down " + Board + "5", "wait 1", "screen");
+			"down " + Board + "5", "wait 1", "screen",
+			"up 540 1900", "down " + Board + "8", "up 540 1900", "down 540 1900", "up " + Board + "8", "wait 1", "screen");
 		string[] screens = output.Split("> screen");
 		// 0 is not a neighbour of 5 and is ignored; 4 is a neighbour but the wrong number.
 		Assert.Contains("[sound] pitch1", screens[0]);
@@ -93,6 +94,8 @@ public class JobTests {
 		Assert.Contains("[sound] pitch4", screens[4]);
 		// Pressing on a path tile dims the path after it.
 		Assert.Equal(1, Count(screens[5], "TilePath(Clone) [710,682 337x675] #C8C8C8FF"));
+		// A release on the last tile after a press on nothing is no tap, and keeps it.
+		Assert.Equal(3, Count(screens[6], "TilePath(Clone)"));
 	}
 
 	[Fact]

@@ -44,6 +44,9 @@ public class RuleTests {
 		Assert.True(save.unlockNewLevel(State.Tutorial));
 		Assert.True(save.isLevelUnlocked(State.Beginner));
 		Assert.False(save.isLevelUnlocked(State.Intermediate));
+		// The last level has no next one to unlock.
+		Assert.False(save.unlockNewLevel(State.Geek));
+		Assert.False(save.isLevelUnlocked(State.Unknown));
 		save.save();
 
 		// Read back through the game's own save, loaded once a process.
@@ -67,6 +70,17 @@ public class RuleTests {
 		Assert.Equal(State.Unknown, levels.GetNextLevel(State.Geek));
 		Assert.Null(levels.GetNextStage(State.Geek, 3));
 		Assert.Null(levels.GetStage(State.Geek, 4));
+	}
+
+	[Fact]
+	public void LayoutRunsAReflowAskedForAfterItsOwnPass() {
+		// Awake runs the first pass; a reflow asked for later runs one more, sizing the box anew.
+		Object2D box = new GameObject("Box").AddComponent<Object2D>();
+		box.widthType = Object2D.WidthLengthType.AbsolutePixel;
+		box.width = 200;
+		box.reflow();
+		Player.Frame();
+		Assert.Equal(200f, box.transform.lossyScale.x);
 	}
 
 	[Fact]
