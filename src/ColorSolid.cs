@@ -20,7 +20,7 @@ public class ColorSolid : MonoBehaviour {
 		}
 	}
 
-	private void Destroy() {
+	private void OnDestroy() {
 		if (customMaterial != null) {
 			Destroy(customMaterial);
 		}

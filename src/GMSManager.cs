@@ -40,6 +40,9 @@ public class GMSManager : App.Manager<GMSManager> {
 			if (success) {
 				SPlayerPrefs.SetString("GoogleUserName", GetUserName());
 				SPlayerPrefs.SetString("GoogleUserId", GetUserId());
+				if (!isPendingAchievementUnlocking) {
+					UnlockPendingAchievement();
+				}
 			} else {
 				Signout();
 			}

@@ -82,6 +82,9 @@ public class GoogleAds : MonoBehaviour {
 	}
 	
 	public void setAdClosedHandler(System.EventHandler<System.EventArgs> handler) {
+		if (banner != null) {
+			banner.AdClosed -= adClosedHandler;
+		}
 		adClosedHandler = handler;	
 		if (banner != null) {			
 			banner.AdClosed += adClosedHandler;	

@@ -115,7 +115,7 @@ public class Signal
 	public delegate void GameEndedHandler();
 
 	/// <summary>
-	/// TutorialManager subscribes here in Start and removes itself in its own handler.
+	/// TutorialManager subscribes here in Start and removes itself in its own handler or when destroyed.
 	/// </summary>
 	private static GameEndedHandler _gameEnded;
 

@@ -46,9 +46,7 @@ public class Tile : MonoBehaviour
 			// number must be 0 to 5.
 			partialMaterial = new Material[6];
 			material [0] = mainMaterial;
-			// The same object sits in both arrays at index 0, so the alpha change below also fades
-			// material[0].
-			partialMaterial [0] = mainMaterial;
+			partialMaterial [0] = new Material (mainMaterial);
 			Color color = partialMaterial [0].color; // partial material
 			// Selected tiles use 30% alpha.
 			color.a = 0.3f; partialMaterial [0].color = color;

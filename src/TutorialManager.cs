@@ -48,8 +48,8 @@ public class TutorialManager : Manager<TutorialManager>
             // Find returns null when no child is named "Hint1", so .gameObject would throw here.
             mHintGO = mTutorialGO.transform.Find("Hint1").gameObject;
 
-            // Subscribed only when the tutorial object is set; gameEndHandler unsubscribes itself,
-            // so this fires for one game end per Start.
+            // Subscribed only when the tutorial object is set; gameEndHandler and OnDestroy
+            // unsubscribe it, so this fires for one game end per Start.
             Signal.onGameEnded += gameEndHandler;
 
             for (int i = 1; i <= mMaxBubble; i++)
@@ -70,6 +70,13 @@ public class TutorialManager : Manager<TutorialManager>
             }
         }
 	}
+
+    void OnDestroy()
+    {
+        Signal.onGameEnded -= gameEndHandler;
+
+        base.OnDestroy();
+    }
 
     public bool isFinishedTutorial()
     {

@@ -188,16 +188,16 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void AchievementsSignInAndReportPendingOnesAtLevelUnlock() {
+	public void AchievementsSignInAndReportPendingOnesAtSignIn() {
 		string output = Run(Prefs.Game(0, 1, false), "wait 1", Tap(Items + "2"));
 		Assert.Contains("[social] signed in as Player\n[social] achievements: (none)", output);
 
-		// An earlier sign-in signs in again at start; a pending achievement from before is reported with the new one.
+		// An earlier sign-in signs in again at start and reports a pending achievement from before; a level unlock reports its own.
 		string stageSave = "{\"v\":1,\"totalTime\":10,\"levelUnlock\":{\"Tutorial\":true},\"stageSave\":{\"Tutorial\":{\"1\":{\"unlock\":true,\"finish\":true,\"bestTime\":10},\"2\":{\"unlock\":true,\"finish\":false},\"3\":{\"unlock\":true,\"finish\":false}}}}";
 		output = Run(Prefs.Game(0, 2, false, "gamesave", stageSave, "GoogleUserName", "Player", "pendingAchievement", "YOUR_ACHIEVEMENT_ID_GENIUS"),
 			"wait 2", Tap(CloseButton), Solve("Tutorial", 2), Tap(Items + "2"), Tap(Items + "1"), "screen");
-		Assert.Contains("[social] signed in as Player", output);
-		Assert.Contains("[social] achievement YOUR_ACHIEVEMENT_ID_GENIUS 100%\n[social] achievement YOUR_ACHIEVEMENT_ID_NOVICE 100%", output);
+		Assert.Contains("[social] signed in as Player\n[social] achievement YOUR_ACHIEVEMENT_ID_GENIUS 100%", output);
+		Assert.Contains("[social] achievement YOUR_ACHIEVEMENT_ID_NOVICE 100%", output);
 		Assert.Contains("\"Beginner (0/3)\"", output);
 	}
 
