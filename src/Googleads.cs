@@ -82,13 +82,11 @@ public class GoogleAds : MonoBehaviour {
 	}
 	
 	public void setAdClosedHandler(System.EventHandler<System.EventArgs> handler) {
-		if (banner != null) {
+		if (banner != null) {			
 			banner.AdClosed -= adClosedHandler;
+			banner.AdClosed += handler;	
 		}
 		adClosedHandler = handler;	
-		if (banner != null) {			
-			banner.AdClosed += adClosedHandler;	
-		}
 	}
 	
 	public void showBanner() {
