@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
-using categorys = System.Collections;
-using generics = System.Collections.Generic;
+using System.Collections.Generic;
 
 using UnityEngine;
 
@@ -23,7 +22,7 @@ namespace Midelia.Collections
         private int mNumber;
         private Vector2 mPosition;
 
-        private generics::Dictionary<Direction, Node> mLinks = new generics::Dictionary<Direction, Node>(); 
+        private Dictionary<Direction, Node> mLinks = new Dictionary<Direction, Node>(); 
 
         public Node(int number)
         {
@@ -149,7 +148,7 @@ namespace Midelia.Collections
         /// </summary>
         public Node[] getAllLinkedNodes()
         {
-            categorys::ArrayList l = new categorys::ArrayList();
+            ArrayList l = new ArrayList();
 
             foreach (Node n in this.mLinks.Values)
             {

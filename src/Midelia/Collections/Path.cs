@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using categories = System.Collections;
 
 
 namespace Midelia.Collections
@@ -11,9 +10,9 @@ namespace Midelia.Collections
 	/// </summary>
 	public class Path
 	{
-		private categories::ArrayList mVertices = new categories::ArrayList();
+		private ArrayList mVertices = new ArrayList();
 
-		private categories::ArrayList mEdges = new categories::ArrayList();
+		private ArrayList mEdges = new ArrayList();
 		
 		public Path()
 		{
@@ -102,7 +101,7 @@ namespace Midelia.Collections
         public Edge[] getEdgeOfExcept(Node n,Node except)
         {
             Edge e;
-			categories::ArrayList arr = new categories::ArrayList();
+			ArrayList arr = new ArrayList();
 
             for (int i = 0, iLen = mEdges.Count; i < iLen; i++)
 			{
@@ -128,15 +127,15 @@ namespace Midelia.Collections
         public Node findEnd(Node n, Node fromn)
 		{
 
-            Edge[] solvedSameAdjacentedEdge = getEdgeOfExcept(n, fromn);
+            Edge[] adjacentEdges = getEdgeOfExcept(n, fromn);
 
-            if (solvedSameAdjacentedEdge.Length == 0)
+            if (adjacentEdges.Length == 0)
 			{
 				return n;
 			}
 			else
 			{
-				Edge e = solvedSameAdjacentedEdge[0];
+				Edge e = adjacentEdges[0];
                 return findEnd(e.mU.Equals(n)?e.mV:e.mU, n);
 			}
 		}
@@ -166,7 +165,7 @@ namespace Midelia.Collections
 
 			Node n = null;
 			
-            categories::ArrayList mainPath = new categories::ArrayList();
+            ArrayList mainPath = new ArrayList();
 
 
             mainPath.Add(start);
@@ -200,7 +199,7 @@ namespace Midelia.Collections
             Node[] arr = n.getAllLinkedNodes();
 
 
-            categories::ArrayList q = new categories::ArrayList();
+            ArrayList q = new ArrayList();
 
 			foreach(Node a in arr)
 			{
