@@ -34,7 +34,7 @@ public class GMSManager : App.Manager<GMSManager> {
 #endif
 	}
 	
-	public void Signin(Action<bool> a) {
+	public void Signin(Action<bool> callback) {
 		Social.localUser.Authenticate((bool success) => {
 			signin = success;
 			if (success) {
@@ -47,8 +47,8 @@ public class GMSManager : App.Manager<GMSManager> {
 				Signout();
 			}
 
-			if (a != null)
-				a(success);
+			if (callback != null)
+				callback(success);
 		});
 	}
 
@@ -112,8 +112,8 @@ public class GMSManager : App.Manager<GMSManager> {
 		}
 	}
 	
-	public void UnlockAchievement(string a) {
-		AddPendingAchievement(a);
+	public void UnlockAchievement(string achievementID) {
+		AddPendingAchievement(achievementID);
 		if (isSignIn() && !isPendingAchievementUnlocking) {
 			UnlockPendingAchievement();
 		}
@@ -149,10 +149,10 @@ public class GMSManager : App.Manager<GMSManager> {
 	}
 
 	void ReadPendingAchievement() {
-		string getString = SPlayerPrefs.GetString("pendingAchievement", string.Empty);
-		if (!string.Empty.Equals(getString)) {
+		string saved = SPlayerPrefs.GetString("pendingAchievement", string.Empty);
+		if (!string.Empty.Equals(saved)) {
 			pendingAchievements.Clear();
-			pendingAchievements.AddRange(getString.Split(',')); 
+			pendingAchievements.AddRange(saved.Split(',')); 
 		}
 	}
 

@@ -132,12 +132,12 @@ public partial class GameController : App.Manager<GameController> {
 		return gameData.mLevel != GameLevel.Level.Unknown;
 	}
 
-	void loadStageOnly(GameLevel.Level a, int b) {
-		gameData = GameData.loadFromStage(a, b);
+	void loadStageOnly(GameLevel.Level level, int stageNo) {
+		gameData = GameData.loadFromStage(level, stageNo);
 	}
 
-	public void loadStage(GameLevel.Level a, int b) {
-		gameData = GameData.loadFromStage(a, b);
+	public void loadStage(GameLevel.Level level, int stageNo) {
+		gameData = GameData.loadFromStage(level, stageNo);
 		GameTimer.instance.reset(gameData.mTime);
 		StartCoroutine(updateAllUI());
 		Signal.GameStarted();
@@ -273,9 +273,9 @@ public partial class GameController : App.Manager<GameController> {
 			return true;
 
 		// no selected node must match with selected one, so check if selected already
-		Vector2 vX = new Vector2(x, y);
+		Vector2 position = new Vector2(x, y);
 		foreach(Node n in gameData.mSelectedNodes)
-			if (n.getPosition() == vX) return false;
+			if (n.getPosition() == position) return false;
 
 		Node cNode = gameData.mGameStage.mBoard[x, y];
 		

@@ -206,7 +206,7 @@ public class Object2D : MonoBehaviour {
 			break;
 		case Object2D.LengthType.RelativePixel:
 			// root must be set here, or this dereferences null.
-			anchorOffset.x = anchorOffsetWidth * root.vd.x;
+			anchorOffset.x = anchorOffsetWidth * root.designRatio.x;
 			break;
 		case Object2D.LengthType.DP:
 			anchorOffset.x = DisplayMetricsUtil.DpToPixel(anchorOffsetWidth);
@@ -221,7 +221,7 @@ public class Object2D : MonoBehaviour {
 			anchorOffset.y = anchorOffsetHeight;
 			break;
 		case Object2D.LengthType.RelativePixel:
-			anchorOffset.y = anchorOffsetHeight * root.vd.y;
+			anchorOffset.y = anchorOffsetHeight * root.designRatio.y;
 			break;
 		case Object2D.LengthType.DP:
 			anchorOffset.y = DisplayMetricsUtil.DpToPixel(anchorOffsetHeight);
@@ -330,7 +330,7 @@ public class Object2D : MonoBehaviour {
 			newScale.x = width;
 			break;
 		case Object2D.WidthLengthType.RelativePixel:
-			newScale.x = width * root.vd.x;
+			newScale.x = width * root.designRatio.x;
 			break;
 		case Object2D.WidthLengthType.DP:
 			newScale.x = DisplayMetricsUtil.DpToPixel(width);
@@ -359,7 +359,7 @@ public class Object2D : MonoBehaviour {
 			newScale.y = height;
 			break;
 		case Object2D.HeightLengthType.RelativePixel:
-			newScale.y = height * root.vd.y;
+			newScale.y = height * root.designRatio.y;
 			break;
 		case Object2D.HeightLengthType.ThisWidthPercent:
 			newScale.y = newScale.x * height;

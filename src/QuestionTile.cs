@@ -8,7 +8,7 @@ public class QuestionTile : MonoBehaviour
 	public Texture wrongTexture; // wrong texture
 
 	/** display objects */
-	private static bool createdMaterials = true;  // a static variable to denote if materials still need creating
+	private static bool needCreateMaterials = true;  // a static variable to denote if materials still need creating
 	private GameObject answerDisplay; // display for answer part
 	private GameObject wrongDisplay; // display for wrong part
 
@@ -30,9 +30,9 @@ public class QuestionTile : MonoBehaviour
 		answerDisplay = transform.Find("AnswerDisplay").gameObject;
 		wrongDisplay = transform.Find("WrongDisplay").gameObject;
 		
-		if(createdMaterials)
+		if(needCreateMaterials)
 		{
-			createdMaterials = false;
+			needCreateMaterials = false;
 			
 			// Entry i is the colour for question and answer number i+1; index 0 keeps the base
 			// material's colour.

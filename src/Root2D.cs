@@ -9,7 +9,7 @@ public class Root2D : MonoBehaviour {
 	/// <summary>
 	/// Screen-to-design ratio per axis, e.g. a 540x960 screen gives (0.5, 0.5).
 	/// </summary>
-	public Vector2 vd {
+	public Vector2 designRatio {
 		get {
 			return new Vector2((float)Screen.width / (float)designWidth, 
 				(float)Screen.height / (float)designHeight);

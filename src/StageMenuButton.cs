@@ -51,7 +51,7 @@ public class StageMenuButton : MenuButton
 	/// Shared by all stage buttons; only the first button's Awake builds the materials, from its
 	/// own renderer materials and textures.
 	/// </summary>
-	private static bool createdMaterials = true; // a static variable to denote if materials still need creating
+	private static bool needCreateMaterials = true; // a static variable to denote if materials still need creating
 	private GameObject lockIcon; // lock icon display
 	private GameObject finishIcon; // finished icon display
 	
@@ -65,12 +65,12 @@ public class StageMenuButton : MenuButton
 		lockIcon = transform.Find("LockIcon").gameObject;
 		finishIcon = transform.Find("FinishedIcon").gameObject;
 		
-		if(createdMaterials)
+		if(needCreateMaterials)
 		{
-			createdMaterials = false;
+			needCreateMaterials = false;
 
 			// colors for main background
-			Color[] myColors = new Color[5] 
+			Color[] backgroundColors = new Color[5] 
 			{
 				new Color32(175, 208, 71, 255), // tutorial
 				new Color32(243, 197, 105, 255), // beginner
@@ -80,7 +80,7 @@ public class StageMenuButton : MenuButton
 			};
 
 			// colors for finishied background
-			Color[] myColors2 = new Color[5] 
+			Color[] finishedColors = new Color[5] 
 			{
 				new Color32(103, 180, 58, 255), // tutorial
 				new Color32(229, 169, 49, 255), // beginner
@@ -92,43 +92,43 @@ public class StageMenuButton : MenuButton
 			// Every background variant is built from this button's material, differing only in
 			// colour.
 			MaterialManager.MaterialBuilder.create (renderer.material)
-				.color(myColors[0])
+				.color(backgroundColors[0])
 				.AddToMaterialManager (MaterialKey.BACKGROUND[GameLevel.Level.Tutorial]);
 
 			MaterialManager.MaterialBuilder.create (renderer.material)
-				.color(myColors[1])
+				.color(backgroundColors[1])
 				.AddToMaterialManager (MaterialKey.BACKGROUND[GameLevel.Level.Beginner]);
 
 			MaterialManager.MaterialBuilder.create (renderer.material)
-				.color(myColors[2])
+				.color(backgroundColors[2])
 				.AddToMaterialManager (MaterialKey.BACKGROUND[GameLevel.Level.Intermediate]);
 
 			MaterialManager.MaterialBuilder.create (renderer.material)
-				.color(myColors[3])
+				.color(backgroundColors[3])
 				.AddToMaterialManager (MaterialKey.BACKGROUND[GameLevel.Level.Expert]);
 
 			MaterialManager.MaterialBuilder.create (renderer.material)
-				.color(myColors[4])
+				.color(backgroundColors[4])
 				.AddToMaterialManager (MaterialKey.BACKGROUND[GameLevel.Level.Geek]);
 
 			MaterialManager.MaterialBuilder.create (renderer.material)
-				.color(myColors2[0])
+				.color(finishedColors[0])
 				.AddToMaterialManager (MaterialKey.FINISHED_BACKGROUND[GameLevel.Level.Tutorial]);
 			
 			MaterialManager.MaterialBuilder.create (renderer.material)
-				.color(myColors2[1])
+				.color(finishedColors[1])
 				.AddToMaterialManager (MaterialKey.FINISHED_BACKGROUND[GameLevel.Level.Beginner]);
 			
 			MaterialManager.MaterialBuilder.create (renderer.material)
-				.color(myColors2[2])
+				.color(finishedColors[2])
 				.AddToMaterialManager (MaterialKey.FINISHED_BACKGROUND[GameLevel.Level.Intermediate]);
 			
 			MaterialManager.MaterialBuilder.create (renderer.material)
-				.color(myColors2[3])
+				.color(finishedColors[3])
 				.AddToMaterialManager (MaterialKey.FINISHED_BACKGROUND[GameLevel.Level.Expert]);
 			
 			MaterialManager.MaterialBuilder.create (renderer.material)
-				.color(myColors2[4])
+				.color(finishedColors[4])
 				.AddToMaterialManager (MaterialKey.FINISHED_BACKGROUND[GameLevel.Level.Geek]);
 			
 			MaterialManager.MaterialBuilder.create (renderer.material)

@@ -5,7 +5,7 @@ public class Tools2DTools {
 	// Resize object while keep parent and children transform
 	// Unity object can not change size, so make it like changed size
 	// No parm child because Object2D component dont has child property.
-	public static void setSize(Object2D obj, Vector2 tadjustnewScale, bool notChangeChildSize) {
+	public static void setSize(Object2D obj, Vector2 newScale, bool notChangeChildSize) {
 		// If notChangeChildSize on child
 		Transform[] childs = new Transform[obj.transform.childCount];
 		int i = 0;
@@ -20,7 +20,7 @@ public class Tools2DTools {
 		
 		Transform parent = obj.transform.parent;
 		obj.transform.parent = null;
-		obj.transform.localScale = new Vector3(tadjustnewScale.x, tadjustnewScale.y, 1f);
+		obj.transform.localScale = new Vector3(newScale.x, newScale.y, 1f);
 		obj.transform.parent = parent;
 		
 		if (notChangeChildSize) {

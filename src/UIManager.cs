@@ -153,9 +153,9 @@ public class UIManager : App.Manager<UIManager> {
       int row = i / tilePerRow;
       // Rows run in a snake: even rows go left to right and odd rows right to left, so the
       // sequence carries on at the row end.
-      bool revert = row % 2 == 0;
+      bool leftToRight = row % 2 == 0;
 
-      if(revert) {
+      if(leftToRight) {
         pos.x += (tileSize.x + pad * 2) * inRow + pad;
       } else {
         pos.x += (tileSize.x + pad * 2) * (tilePerRow - inRow - 1) + pad;
