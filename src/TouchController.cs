@@ -28,10 +28,9 @@ public class TouchController : App.Manager<TouchController>
     /// </summary>
     Vector2 mousePos = Vector2.zero;
     /// <summary>
-    /// -5 is every bit except bit 2, so rays hit all layers except Unity's built-in Ignore Raycast
-    /// layer.
+    /// Every layer except Unity's built-in Ignore Raycast layer.
     /// </summary>
-    int layerMask = -5;
+    int layerMask = Physics.DefaultRaycastLayers;
     bool controllerEnabled = true;
     void Update()
     {
@@ -182,7 +181,7 @@ public class TouchController : App.Manager<TouchController>
 
 
     public void enableDefaultLayer(){
-        layerMask = -5;
+        layerMask = Physics.DefaultRaycastLayers;
 
     }
 

@@ -93,6 +93,7 @@ namespace UnityEngine
 
 	public static class Physics
 	{
+		public const int DefaultRaycastLayers = ~(1 << 2); // every layer but Ignore Raycast
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask)
 		{
 			hit = new RaycastHit();
