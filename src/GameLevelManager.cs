@@ -50,7 +50,7 @@ public class GameLevelManager : App.Manager<GameLevelManager> {
 		// A level not in the enum gives Tutorial; the last level, Geek, gives Unknown (no next level),
 		// and Unknown gives itself back.
 		GameLevel.Level next = GameLevel.Level.Tutorial;
-		for (int i = 0, length = values. Length; i < length; i++) {
+		for (int i = 0, length = values.Length; i < length; i++) {
 			if (current == values[i]) {
 				if (i < length - 1) {
 					next = values[i + 1];

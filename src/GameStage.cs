@@ -72,8 +72,8 @@ public class GameStage
             Node n = new Node(tmpBoard[i]);
 
 			int x = i % xSize;
-            int y = (int)(i / xSize);
-            n.setPosition(new Vector2((float)x, (float)y));
+            int y = i / xSize;
+            n.setPosition(new Vector2(x, y));
             board[x, y] = n;
 
 		}

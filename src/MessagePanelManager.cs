@@ -14,8 +14,6 @@ public class MessagePanelManager : App.Manager<MessagePanelManager> {
     }
 
     public void showMessage(string message) {
-        var self = this;
-
         var panel = Instantiate(panelPrefab) as GameObject;
         // Passing false keeps the prefab's local layout instead of its world position when it is
         // placed under the canvas.
@@ -25,7 +23,7 @@ public class MessagePanelManager : App.Manager<MessagePanelManager> {
         panel.transform.Find("Button").Find("Text").GetComponent<Text>().text = I18N.get("msg.close");
         panel.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => {
             Destroy(panel);
-            self.canvas.transform.Find("Overlay").gameObject.SetActive(false);
+            canvas.transform.Find("Overlay").gameObject.SetActive(false);
             App.Manager<TouchController>.instance.enable();
         });
 

@@ -126,7 +126,7 @@ public class Object2D : MonoBehaviour {
 		}
 		
 		// Recursive calculate
-		Object2D[] objs = this.GetComponentsInChildren<Object2D>() as Object2D[];
+		Object2D[] objs = this.GetComponentsInChildren<Object2D>();
 		foreach (Object2D obj in objs) {
 			if (obj == this) {
 				continue;

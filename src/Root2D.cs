@@ -11,8 +11,8 @@ public class Root2D : MonoBehaviour {
 	/// </summary>
 	public Vector2 designRatio {
 		get {
-			return new Vector2((float)Screen.width / (float)designWidth, 
-				(float)Screen.height / (float)designHeight);
+			return new Vector2((float)Screen.width / designWidth, 
+				(float)Screen.height / designHeight);
 		}
 	}
 }

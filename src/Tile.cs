@@ -23,7 +23,7 @@ public class Tile : MonoBehaviour
 		// tiles share them.
 		if(myColors == null) // if colors not defined
 		{
-			Color[] myColors = new Color[5] // 5 colors
+			myColors = new Color[5] // 5 colors
 			{
 				ColorConverter.HexToColor("FF4444"),
 				ColorConverter.HexToColor("33B5E5"),
@@ -31,8 +31,6 @@ public class Tile : MonoBehaviour
 				ColorConverter.HexToColor("99CC00"),
 				ColorConverter.HexToColor("AA66CC"),
 			};
-			
-			Tile.myColors = myColors; // set five colors
 		}
 
 		if(material == null) // construct if not created

@@ -112,7 +112,7 @@ public class UIManager : App.Manager<UIManager> {
         menuHeights += menuObjects[i].transform.lossyScale.y;
       }        
     }
-    float availableHeight = (float)Screen.height - parentHeight - menuHeights;
+    float availableHeight = Screen.height - parentHeight - menuHeights;
 
     Vector2 tileSize = new Vector2(Screen.width / 20f, Screen.width / 20f);
     int tilePerRow = 12;
@@ -133,7 +133,7 @@ public class UIManager : App.Manager<UIManager> {
       tilePerRow = 16;
     }
 
-    int rowCount = Mathf.CeilToInt((float)nodes.Length / (float)tilePerRow);
+    int rowCount = Mathf.CeilToInt((float)nodes.Length / tilePerRow);
 
     // This is half the free width per tile, put on each side of the tile.
     float pad = (this.questionContainer.transform.lossyScale.x - tileSize.x * tilePerRow) / tilePerRow / 2;
@@ -163,7 +163,7 @@ public class UIManager : App.Manager<UIManager> {
 
       pos.y -= (tileSize.y + linePad) * row;
 
-      QuestionTile tile = createQuestionTile(new Vector3(pos.x, pos.y, pos.z), tileSize, nodes[i].getNumber());
+      QuestionTile tile = createQuestionTile(pos, tileSize, nodes[i].getNumber());
       tile.initAnimate(i, ii);
       this.questionTiles[i] = tile;
 
@@ -208,7 +208,7 @@ public class UIManager : App.Manager<UIManager> {
           Vector3 position = originalPoint;
           position.z = 0f;
 
-          TilePath tp = createTilePath(position, (Vector2)size);
+          TilePath tp = createTilePath(position, size);
           tp.show(TilePath.DIRECTION.ORIGIN, takenCount != 0, false);
 
           tilePaths.Push(tp);
@@ -250,7 +250,7 @@ public class UIManager : App.Manager<UIManager> {
           // Depth grows with the index, so later connectors sort apart from earlier ones.
           position.z = i * 0.1f;
 
-          TilePath tp = createTilePath(position, (Vector2)size);
+          TilePath tp = createTilePath(position, size);
           // A takenCount of -1 means no segment counts as taken.
           bool isTaken = takenCount != -1 && i >= takenCount;
 
