@@ -221,8 +221,8 @@ public partial class GameController : App.Manager<GameController> {
 		finishGameLoaded = false;
 		UIManager.instance.reset();
 
-		// Drawing waits for the ad banner, polling every 0.2 s, presumably so the board layout
-		// accounts for it.
+		// Drawing waits, polling every 0.2 s, until the ad banner's area is laid out, so the board
+		// layout accounts for it.
 		while (!(AdsBannerManager.instance.isReady)) {
 			yield return new WaitForSeconds(0.2f);
 		}

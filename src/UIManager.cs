@@ -202,13 +202,10 @@ public class UIManager : App.Manager<UIManager> {
         if (i == 0) {
           Node information = path[i];
           GameObject tileObject = this.tiles[(int)information.getPosition().x, (int)information.getPosition().y].gameObject;
-          Vector3 originalPoint = tileObject.transform.position;
-          Vector3 size = pad;
-
-          Vector3 position = originalPoint;
+          Vector3 position = tileObject.transform.position;
           position.z = 0f;
 
-          TilePath tp = createTilePath(position, size);
+          TilePath tp = createTilePath(position, pad);
           tp.show(TilePath.DIRECTION.ORIGIN, takenCount != 0, false);
 
           tilePaths.Push(tp);
